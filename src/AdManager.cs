@@ -42,10 +42,10 @@ public class AdManager : MonoBehaviour {
         {
             return false;
         }
-        // adDisplayed is cleared then set again by HandleShowResult, so it is true whenever ShowAd
-        // returns true.
+        // adDisplayed is cleared here and set again by HandleShowResult when the ad screen's wait
+        // in DisplayUnityAd ends.
         adDisplayed = false;
-        HandleShowResult();
+        StartCoroutine(DelayedAdification(0));
         return true;
     }
 
@@ -68,6 +68,7 @@ public class AdManager : MonoBehaviour {
     IEnumerator DisplayUnityAd(float delay)
     {
         yield return new WaitForSeconds(delay);
+        HandleShowResult();
     }
 
     void HandleShowResult()

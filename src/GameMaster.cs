@@ -249,6 +249,7 @@ public class GameMaster : FSMSystem {
     }
 
     public void Resume () {
+        isPaused = false;
     }
 
     public void Resume (float delay) {
@@ -314,7 +315,7 @@ public class GameMaster : FSMSystem {
             case Task.ResetGame: GoToState(S_GameMasterInitialize);
                 break;
 
-            case Task.ShowAd:
+            case Task.ShowAd: GoToState(S_GameMasterShowAd);
                 break;
 
             case Task.Pause: Pause();
