@@ -23,7 +23,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return m_go.GetComponent<T>(); }
-		public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_go.GetComponentsInChildren<T>(includeInactive); }
 

@@ -67,14 +67,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T[] GetComponents<T>()
-		{
-			List<T> list = new List<T>();
-			foreach (Component c in components)
-				if (c is T t && !c.m_destroyed) list.Add(t);
-			return list.ToArray();
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			T[] all = GetComponentsInChildren<T>();
@@ -116,13 +108,6 @@ namespace UnityEngine
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public static GameObject Find(string name)
-		{
-			foreach (GameObject go in FrameLoop.AllObjects())
-				if (go.m_name == name && go.activeInHierarchy) return go;
-			return null;
 		}
 
 		public static GameObject FindWithTag(string tag)

@@ -65,9 +65,6 @@ namespace UnityEngine
 			if (before != after) FrameLoop.ActivityChanged(go, after);
 		}
 
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-
 		// Enumerates a copy, so children may be reparented during the loop.
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 

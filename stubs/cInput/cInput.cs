@@ -78,19 +78,21 @@ public static class cInput
 
     public static bool GetKey(string description)
     {
-        string[] inputs;
-        if (!keys.TryGetValue(description, out inputs)) return false;
-        foreach (string input in inputs)
-            if (IsKeyboard(input) && Input.GetKey(input)) return true;
-        return false;
+        return AnyInput(description, Input.GetKey);
     }
 
     public static bool GetKeyDown(string description)
     {
+        return AnyInput(description, Input.GetKeyDown);
+    }
+
+    // One of the action's keyboard inputs passes the query.
+    private static bool AnyInput(string description, System.Func<string, bool> query)
+    {
         string[] inputs;
         if (!keys.TryGetValue(description, out inputs)) return false;
         foreach (string input in inputs)
-            if (IsKeyboard(input) && Input.GetKeyDown(input)) return true;
+            if (IsKeyboard(input) && query(input)) return true;
         return false;
     }
 
