@@ -37,7 +37,6 @@ public static partial class Scene
         d.AddComponent<TimeRamp>().wantedTime = 0.3f;
         d.AddComponent<CamEffect>().fxEvent = FX.Death;
         ShakeChild(d, 3f, true);
-        SwitchChannel(Child(d, "ChannelSwitch"));
         SpawnPrefab sp = Child(d, "Debris").AddComponent<SpawnPrefab>();
         sp.prefab = explosion;
         sp.parentTo = SpawnPrefab.ParentType.Flat;
@@ -85,17 +84,11 @@ public static partial class Scene
         s.autoDestruct = true;
     }
 
-    static GameObject SwitchChannel(GameObject go)
+    static void SwitchChannel(GameObject go)
     {
         Effect_CamSwitchChannel c = go.AddComponent<Effect_CamSwitchChannel>();
         c.fadeInTimeRange = new Vector2(0.1f, 0.3f);
         c.fadeOutTimeRange = new Vector2(0.3f, 0.8f);
-        return go;
-    }
-
-    static GameObject ChannelSwitch()
-    {
-        return Prefab(SwitchChannel(Root("ChannelSwitch")));
     }
 
     // A gun: a chamber with its bullet, and one muzzle per firing direction (a muzzle's up is where it fires).
@@ -145,7 +138,7 @@ public static partial class Scene
         geo = Child(root, "Geo", 0.5f, 0.5f, -0.5f, "Block");
         geo.AddComponent<Renderer>();
         Box(geo, Vector3.zero, Vector3.one * 0.9f, true);
-        Fx(root, FX.Action1, FX.Action2, FX.Action3, FX.Jump);
+        Fx(root, true, FX.Action1, FX.Action2, FX.Action3, FX.Jump);
         b.blockGeo = geo.transform;
         b.walkEaseType = Tweaser.EaseType.EaseOutQuad;
         b.recoilEaseType = Tweaser.EaseType.EaseOutQuad;
@@ -267,7 +260,7 @@ public static partial class Scene
         GameObject quadGo = Child(st, "Quad", 0, 0.01f, 0.5f);
         quadGo.AddComponent<Renderer>();
         s.quad = quadGo.transform;
-        Fx(st, FX.Warning1, FX.Death);
+        Fx(st, true, FX.Warning1, FX.Death);
         Box(st, V(0, 0.5f, 0), V(5, 1, 5), true);
         pm.storeFront = Prefab(st).transform;
     }

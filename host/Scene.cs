@@ -41,7 +41,7 @@ public static partial class Scene
         ad.adScreen = AdScreen().transform;
         ad.timeUntilAdDisplayed = 30f;
 
-        gmObj.AddComponent<AudioSource>();
+        gmObj.AddComponent<AudioSource>().playOnAwake = false;
         AudioManager audio = gmObj.AddComponent<AudioManager>();
         audio.BGMusic = new AudioClip[] { new AudioClip() };
         audio.masterVolume = 1f;
@@ -72,7 +72,7 @@ public static partial class Scene
         gm.S_GameMasterMainMenu = new GameMasterStateMainMenu { menuScreen = MainMenu() };
         gm.S_GameMasterSubMenu = new GameMasterStateSubMenu { availableMenus = new GameObject[] { Settings(), Credits(), Controls() } };
         gm.S_GameMasterModeSelect = new GameMasterStateModeSelect { modeSelectMenu = ModeSelect() };
-        gm.S_GameMasterInitialize = new GameMasterStateInitialize { loadScreen = TextScreen("LoadScreen", "Loading"), spawnOnExit = new GameObject[] { ChannelSwitch() } };
+        gm.S_GameMasterInitialize = new GameMasterStateInitialize { loadScreen = TextScreen("LoadScreen", "Loading"), spawnOnExit = new GameObject[0] };
         gm.S_GameMasterPreGame = new GameMasterStatePreGame();
         gm.S_GameMasterActive = new GameMasterStateActive();
         gm.S_GameMasterPostGame = new GameMasterStatePostGame();
@@ -103,17 +103,8 @@ public static partial class Scene
         cam.AddComponent<DepthOfField>();
         cam.AddComponent<UltimateBloom>();
         cam.AddComponent<PostProcess>().focalDepth = 14f;
-        Fx(cam, FX.Action1, FX.Action2, FX.Action3, FX.Select3, FX.Powerup1);
-        foreach (FX e in new FX[] { FX.Hit1, FX.Death })
-        {
-            GameObject s = Child(cam, "Shake " + e, 0, 0, 0, "Shake");
-            s.AddComponent<EffectsScript>().fxEvent = e;
-            Shake sh = s.AddComponent<Shake>();
-            sh.screenSpace = true;
-            sh.shake = e == FX.Death ? 4f : 1.5f;
-            sh.frequency = 12f;
-            sh.decay = 3f;
-        }
+        // Action1 is the event that new targets, resets and menus play on the camera: it switches the channel.
+        SwitchChannel(Fx(cam, false, FX.Action1, FX.Action2, FX.Action3, FX.Select3, FX.Powerup1).GetComponentInChildren<EffectsScript>().gameObject);
 
         GameObject ui = Child(root, "UI Camera", 0, 0, -10, "UICamera");
         ui.AddComponent<Camera>();
@@ -124,7 +115,8 @@ public static partial class Scene
     }
 
     // An EffectsManager with one child per event: an EffectsScript with a sound, a light or particles.
-    static EffectsManager Fx(GameObject go, params FX[] events)
+    // Only gameplay sounds pause with the game; the scripts play these sounds themselves.
+    static EffectsManager Fx(GameObject go, bool gameplay, params FX[] events)
     {
         EffectsManager m = go.AddComponent<EffectsManager>();
         int n = 0;
@@ -132,8 +124,8 @@ public static partial class Scene
         {
             GameObject c = Child(go, "FX " + e);
             c.AddComponent<EffectsScript>().fxEvent = e;
-            c.AddComponent<AudioSource>();
-            c.AddComponent<AudioEffect>().pauseable = true;
+            c.AddComponent<AudioSource>().playOnAwake = false;
+            c.AddComponent<AudioEffect>().pauseable = gameplay;
             if (n++ % 2 == 0) c.AddComponent<ParticleSystem>();
             else c.AddComponent<Light>();
         }

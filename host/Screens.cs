@@ -32,6 +32,8 @@ public static partial class Scene
         recText.AddComponent<Blink>().blinkTime = 0.5f;
         recText.SetActive(false);
         rec.AddComponent<RecordManager>().recText = recText;
+        Button(overlay, Task.Pause, 7, 2);
+        Button(overlay, Task.Resume, 7, 1.4f);
         Text(hud, "Share", "Share", 7, 3, 0);
         EasyTouch.On_SimpleTap -= Share;
         EasyTouch.On_SimpleTap += Share;
@@ -73,21 +75,23 @@ public static partial class Scene
     {
         GameObject s = Root(name);
         s.AddComponent<GlitchScreen>();
-        for (int n = 0; n < tasks.Length; n++)
-        {
-            GameObject b = Child(s, tasks[n].ToString(), 0, 3 - n * 0.6f, 0);
-            b.AddComponent<Renderer>();
-            Box(b, Vector3.zero, V(4, 0.5f, 0.1f), true);
-            b.AddComponent<TextMeshPro>().text = tasks[n].ToString();
-            b.AddComponent<MenuButton>().task = tasks[n];
-        }
+        for (int n = 0; n < tasks.Length; n++) Button(s, tasks[n], 0, 3 - n * 0.6f);
         return s;
+    }
+
+    static void Button(GameObject parent, Task task, float x, float y)
+    {
+        GameObject b = Child(parent, task.ToString(), x, y, 0);
+        b.AddComponent<Renderer>();
+        Box(b, Vector3.zero, V(4, 0.5f, 0.1f), true);
+        b.AddComponent<TextMeshPro>().text = task.ToString();
+        b.AddComponent<MenuButton>().task = task;
     }
 
     static GameObject MainMenu()
     {
         GameObject s = Menu("MainMenu", Task.StartGame, Task.SettingsMenu, Task.CreditsScreen, Task.ControlsScreen, Task.ResetGame,
-            Task.ShowAd, Task.Pause, Task.Resume, Task.Reset, Task.Quit);
+            Task.ShowAd, Task.Reset, Task.Quit);
         GameObject music = Child(s, "Music");
         music.AddComponent<AudioSource>().loop = true;
         music.AddComponent<AudioEffect>().isMusic = true;
@@ -127,7 +131,7 @@ public static partial class Scene
         Transform player = Player("Block", false).transform;
         GameObject s = Root("ModeSelect");
         ModeSelectMenu m = s.AddComponent<ModeSelectMenu>();
-        m.effectsManager = Fx(s, EffectsManager.FXEvent.Select3, EffectsManager.FXEvent.Action1, EffectsManager.FXEvent.Hit1);
+        m.effectsManager = Fx(s, false, EffectsManager.FXEvent.Select3, EffectsManager.FXEvent.Action1, EffectsManager.FXEvent.Hit1);
         m.characterSelectMenu = Panel(s, "CharacterPanel", "Choose your block", out m.characterList,
             new ListItem { unlockable_id = "", prefab = player.gameObject, sprite = new Sprite() },
             new ListItem { unlockable_id = "killer", prefab = Player("Killer", true), sprite = new Sprite() });
@@ -163,9 +167,6 @@ public static partial class Scene
         Text(s, "Title", "Final tally", 0, 3, 0);
         ValueDisplay vd = Text(s, "Score", "0", 0, 1, 0).gameObject.AddComponent<ValueDisplay>();
         vd.delay = 0.5f;
-        SpriteText st = Child(s, "Best", 0, -1, 0).AddComponent<SpriteText>();
-        st.sprites = digits;
-        st.spacing = 0.5f;
         return Prefab(s);
     }
 

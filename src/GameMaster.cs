@@ -315,7 +315,7 @@ public class GameMaster : FSMSystem {
             case Task.ResetGame: GoToState(S_GameMasterInitialize);
                 break;
 
-            case Task.ShowAd: GoToState(S_GameMasterShowAd);
+            case Task.ShowAd: adManager.ShowAd();
                 break;
 
             case Task.Pause: Pause();

@@ -116,12 +116,12 @@ public class GameMasterStateModeSelect : FSMState {
 						//Spawn new mode here
 						currentListItem	=	modeSelectMenu_s.characterList.GetCurrentItem();
 						if (currentListItem.prefab != null){
-							Instantiate(currentListItem.prefab);
+							Instantiate(currentListItem.prefab).transform.parent = Parent.transform;
 						}
 
 						currentListItem	=	modeSelectMenu_s.levelList.GetCurrentItem();
 						if (currentListItem.prefab != null){
-							Instantiate(currentListItem.prefab);
+							Instantiate(currentListItem.prefab).transform.parent = Parent.transform;
 						}
 
 						modeSelectMenu_s.effectsManager.PlayEvent(EffectsManager.FXEvent.Select3);

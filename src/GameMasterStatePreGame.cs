@@ -41,6 +41,7 @@ public class GameMasterStatePreGame : FSMState
         // preGameTimer mirrors the local timer every frame, so other code sees time spent in
         // pre-game.
         Parent.preGameTimer = timer;
+        Parent.gameTimer = 0;
 
         Parent.coinsSpent = 0;
         Parent.coinsCollected = 0;

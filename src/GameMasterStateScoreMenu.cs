@@ -33,6 +33,7 @@ public class GameMasterStateScoreMenu : FSMState
     if (!menu_i)
     {
       menu_i = GameObject.Instantiate(scoreMenuPrefab);
+      menu_i.GetComponentInChildren<ValueDisplay>().value = Parent.numberOfKills;
     }
     timer = 0.0f;
 

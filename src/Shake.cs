@@ -83,6 +83,7 @@ public class Shake : MonoBehaviour {
                     }
                 }
             }
+            timer += dt;
             return;
         }
          

@@ -61,10 +61,9 @@ public class JobTests
                 Assert.Null(One(screen + "(Clone)"));
                 Assert.NotNull(One("MainMenu(Clone)"));
             }
-            p.Run("tap ShowAd");                        // no ad due yet: straight on to mode select
-            Assert.Equal("ModeSelect", p.State);
-            p.Run("press Escape");
+            p.Run("tap ShowAd");                        // no ad due yet: the menu stays
             Assert.Equal("MainMenu", p.State);
+            Assert.Null(One("AdScreen(Clone)"));
             p.Run("tap StartGame");
             Assert.Equal("ModeSelect", p.State);
             Assert.NotNull(One("ModeSelect(Clone)"));
@@ -194,6 +193,10 @@ public class JobTests
             p.Run("press Escape");
             Assert.Equal("MainMenu", p.State);
             Assert.True(GM.isPaused);
+            p.Run("tap StartGame", "press Space", "press Space");   // no game in progress yet: a new choice
+            Assert.True(p.Until(() => p.State == "PreGame", 1f));
+            Assert.Single(All("Block"));
+            Assert.Single(All("Arena"));
         }
     }
 
@@ -390,6 +393,13 @@ public class JobTests
             Rigidbody rb = shot.GetComponent<Rigidbody>();
             ParticleSystem trail = shot.GetComponentInChildren<ParticleSystem>();
             Vector3 velocity = rb.velocity;
+            p.Run("tap Pause");                         // the HUD's buttons
+            Vector3 held = shot.transform.position;
+            p.Wait(0.3f);
+            Assert.True(GM.isPaused);
+            Assert.Equal(held, shot.transform.position);
+            p.Run("tap Resume");
+            Assert.False(GM.isPaused);
             p.Run("press Escape");
             Assert.Equal("MainMenu", p.State);
             Assert.True(GM.isPaused);
@@ -427,6 +437,7 @@ public class JobTests
             p.Boot().Start();
             Freeze();
             p.Activate();
+            p.Wait(0.5f);
             Player.Kill();
             Assert.True(p.Until(() => p.State == "PostGame", 1f));
             Assert.Equal(1, GM.completedGames);
@@ -444,6 +455,7 @@ public class JobTests
             Assert.True(p.PressUntil("Space", "ScoreMenu"));
             Assert.NotNull(One("ScoreScreen(Clone)"));
             p.Wait(1.1f);
+            Assert.Equal("1", One("Score").GetComponent<TextMeshPro>().text);
             p.Run("press Space");
             Assert.Equal("EditRecording", p.State);
             Assert.Null(GameObject.FindWithTag("GameMode"));
@@ -454,6 +466,11 @@ public class JobTests
             string sent;
             lock (Server.Scores) sent = WebUtility.UrlDecode(Server.Scores.First(s => WebUtility.UrlDecode(s).Contains(date)));
             Assert.Contains("&score=1&", sent);
+            p.Run("press Space", "press Space");        // a second game, over before its first kill
+            Assert.True(p.Until(() => p.State == "PreGame", 1f));
+            Player.Kill();
+            Assert.True(p.Until(() => p.State == "PostGame", 1f));
+            Assert.Contains("\tgameTime=0\t", File.ReadAllLines(p.Scores)[1]);
         }
     }
 
@@ -503,6 +520,14 @@ public class JobTests
             Assert.Equal(0f, ad.timer);                 // only a game in progress counts
             p.Activate();
             p.Wait(30f);
+            p.Run("press Escape", "tap ShowAd");        // from the menu over the game
+            Assert.NotNull(One("AdScreen(Clone)"));
+            Assert.NotNull(One("MainMenu(Clone)"));
+            p.Wait(1f);
+            Assert.True(GM.isPaused);
+            Assert.True(p.Until(() => One("AdScreen(Clone)") == null, 4f));
+            p.Run("tap StartGame");
+            p.Wait(31f);
             Assert.True(ad.timer >= 30f);
             Player.Kill();
             Assert.True(p.Until(() => p.State == "PostGame", 1f));
@@ -555,12 +580,9 @@ public class JobTests
             p.Wait(5.5f);
             Assert.Equal(40f, Camera.main.fieldOfView, 2);
 
-            Shake hit = One("Shake Hit1").GetComponent<Shake>();   // a kill's explosion shakes the view
-            Assert.False(hit.enabled);
-            Tagged("Enemy")[1].GetComponent<BlockController>().Kill();
+            Tagged("Enemy")[0].GetComponent<BlockController>().Kill();     // a kill's explosion shakes the view
             p.Wait(0.2f);
-            Assert.True(hit.enabled);
-            Assert.NotEqual(Vector3.zero, hit.shakeVector);
+            Assert.NotEqual(Vector3.zero, One("Explosion").GetComponentInChildren<Shake>().shakeVector);
             zone.SetActive(true);
             Player.transform.position = new Vector3(5, 0, 6);
             p.Wait(10f);
@@ -591,7 +613,8 @@ public class JobTests
             Assert.Same(death.transform, debris.transform.parent);
             Light light = debris.GetComponent<Light>();
             Assert.InRange(light.intensity, 0.01f, 1.99f);
-            Assert.True(One("Shake Death").GetComponent<Shake>().enabled);
+            Shake shake = death.GetComponentInChildren<Shake>();
+            Assert.True(p.Until(() => shake.shakeVector != Vector3.zero, 4f));
             Assert.True(p.Until(() => !death, 8f));
             Assert.Equal(1f, GM.timeScale);
             Assert.Equal(tracking, filter.tracking);
@@ -631,7 +654,7 @@ public class JobTests
             p.Run("press A", "press Space", "press Space");
             Assert.True(p.Until(() => p.State == "PreGame", 1f));
             TextMeshProUGUI feed = One("TwitterFeed").GetComponent<TextMeshProUGUI>();
-            Assert.True(p.Until(() => feed.text == "first tweet  -  second tweet", 5f, true));
+            Assert.True(p.Until(() => feed.text == "first tweet  -  second tweet", 0.5f));
             float x = feed.transform.position.x;
             p.Wait(0.5f);
             Assert.Equal(x - 60f, feed.transform.position.x, 1);
@@ -650,6 +673,7 @@ public class JobTests
             p.Boot();
             p.Wait(0.5f);
             Assert.Equal(0f, AudioListener.volume);
+            Assert.True(One("Music").GetComponent<AudioSource>().isPlaying);
             AudioSource music = GM.GetComponent<AudioSource>();
             Assert.True(music.ignoreListenerVolume);
             p.Run("tap SettingsMenu", "tap ToggleSFX");
@@ -658,20 +682,26 @@ public class JobTests
             p.Run("tap ToggleMusic");
             p.Wait(0.5f);
             Assert.False(music.enabled);
-            p.Run("tap ToggleMusic");
+            p.Run("tap MainMenu", "wait 0.1");
+            Assert.False(One("Music").GetComponent<AudioSource>().isPlaying);
+            p.Run("tap SettingsMenu", "tap ToggleMusic");
             p.Wait(0.5f);
             Assert.True(music.enabled);
-            p.Run("tap MainMenu");
+            p.Run("tap MainMenu", "wait 0.1");
+            Assert.True(One("Music").GetComponent<AudioSource>().isPlaying);
             p.Start();
             Freeze();
             p.Activate();
             Assert.True(music.isPlaying);
+            Assert.True(One("Explosion").GetComponentInChildren<AudioSource>().isPlaying);
             p.Run("hold D 0.2");
             p.Wait(0.3f);
             AudioSource fx = Player.GetComponentsInChildren<EffectsScript>().First(e => e.fxEvent == EffectsManager.FXEvent.Action1).GetComponent<AudioSource>();
             Assert.True(fx.isPlaying);
             p.Run("press Escape");
-            p.Wait(0.5f);
+            p.Wait(0.1f);
+            Assert.Contains(Camera.main.GetComponentsInChildren<AudioSource>(), a => a.isPlaying);   // the menu's glitch sound plays on
+            p.Wait(0.4f);
             Assert.False(music.isPlaying);
             Assert.False(fx.isPlaying);
             p.Run("tap StartGame");

@@ -565,12 +565,13 @@ public class RuleTests
     {
         using (Play p = new Play())
         {
-            p.Boot().Start();
+            p.Boot();
+            p.Wait(1.5f);
             VideoPostProcess filter = GameObject.FindWithTag("UICamera").GetComponent<VideoPostProcess>();
             float aberration = filter.chromaticAberration;
-            GameObject channel = GM.transform.Cast<Transform>().Select(t => t.gameObject).Single(g => g.name == "ChannelSwitch(Clone)");
+            GameObject channel = Camera.main.GetComponentsInChildren<Effect_CamSwitchChannel>(true).Single().gameObject;
             Assert.False(channel.activeSelf);
-            channel.SetActive(true);
+            p.Run("tap StartGame", "press Space", "press Space");   // the camera's new target switches the channel
             Assert.True(p.Until(() => filter.chromaticAberration > 0.99f, 1f));
             Assert.True(p.Until(() => !channel.activeSelf, 2f));
             Assert.Equal(aberration, filter.chromaticAberration);

@@ -9,6 +9,8 @@ namespace UnityEngine
 		public float volume = 1f;
 		public bool loop;
 		public bool ignoreListenerVolume;
+		// As in Unity, on by default: the source plays when it wakes in an active object.
+		public bool playOnAwake = true;
 		bool playing;
 		bool paused;
 

@@ -264,9 +264,11 @@ namespace UnityEngine
 			}
 		}
 
-		// Awake for the components not yet awake, then OnEnable for the enabled ones.
+		// Awake for the components not yet awake, then OnEnable for the enabled ones; enabled sources play on awake.
 		internal static void Wake(List<Component> comps)
 		{
+			foreach (Component c in comps)
+				if (c is AudioSource a && a.enabled && a.playOnAwake && !a.m_destroyed && a.m_go.activeInHierarchy) a.Play();
 			foreach (Component c in comps)
 				if (c is MonoBehaviour mb && !mb.awoken && !mb.m_destroyed && mb.m_go.activeInHierarchy)
 				{

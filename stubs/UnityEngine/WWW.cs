@@ -14,13 +14,16 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 	}
 
-	// MoveNext returns !isDone, so `yield return www` in a coroutine waits until the request ends.
+	// MoveNext returns !isDone, so `yield return www` in a coroutine waits until the request ends. The first step
+	// also waits for it (a few seconds at most): the host runs frames faster than real time, and in Unity a request
+	// ends within a few frames.
 	public class WWW : IEnumerator
 	{
 		// The default handler takes its proxy from http_proxy / https_proxy / no_proxy.
 		static readonly HttpClient client = new HttpClient();
 
 		volatile bool done;
+		Task task;
 		string body;
 		string failure;
 
@@ -40,7 +43,7 @@ namespace UnityEngine
 
 		void Start(System.Func<Task<HttpResponseMessage>> send)
 		{
-			Task.Run(async () =>
+			task = Task.Run(async () =>
 			{
 				try
 				{
@@ -67,7 +70,12 @@ namespace UnityEngine
 		public string error { get { return done ? failure : null; } }
 
 		public object Current { get { return null; } }
-		public bool MoveNext() { return !done; }
+		public bool MoveNext()
+		{
+			if (task != null) task.Wait(System.TimeSpan.FromSeconds(5));
+			task = null;
+			return !done;
+		}
 		public void Reset() { }
 	}
 }

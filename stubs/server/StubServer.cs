@@ -55,7 +55,14 @@ public class StubServer
         return sb.ToString();
     }
 
+    // A client that goes away mid-request ends only its own connection.
     private void Handle(TcpClient client)
+    {
+        try { Answer(client); }
+        catch (IOException) { }
+    }
+
+    private void Answer(TcpClient client)
     {
         using (client)
         using (NetworkStream s = client.GetStream())
