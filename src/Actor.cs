@@ -91,10 +91,11 @@ public class Actor : MonoBehaviour {
 			int i = 0;
 			foreach (Rigidbody body in __rigidbodies) {
 				if (!__kinematic[i]){
+					// A kinematic body takes no velocity, so it is made dynamic first.
+					body.isKinematic = __kinematic[i];
+					
 					body.velocity = __velocity[i];
 					body.angularVelocity = __angularVelocity[i];
-					
-					body.isKinematic = __kinematic[i];
 				}
 				
 				i++;

@@ -22,8 +22,16 @@ public class Effect : Actor {
 
     private float startLightIntensity;
     private float startParticleEmission;
+    private bool startDisable;
+    private bool startFade;
 
     public bool autoDestroy;
+
+    public override void Awake () {
+        base.Awake();
+        startDisable = disable;
+        startFade = fade;
+    }
 
 	void OnEnable () {
         _particleSystem = this.gameObject.GetComponent<ParticleSystem>();
@@ -67,6 +75,20 @@ public class Effect : Actor {
                 this.gameObject.SetActive(false);
             }
             
+        }
+    }
+
+    // Undoes Deactivate and Fade, so an effect that is enabled again starts as it first did.
+    void OnDisable () {
+        disable = startDisable;
+        fade = startFade;
+        if (_particleSystem)
+        {
+            _particleSystem.emissionRate = startParticleEmission;
+        }
+        if (_light)
+        {
+            _light.intensity = startLightIntensity;
         }
     }
 

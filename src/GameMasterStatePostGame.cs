@@ -8,6 +8,8 @@ public class GameMasterStatePostGame : FSMState {
 
 
 	float	timer;
+	// Set once no input is held, so a button held over from the game is not taken as a press.
+	bool	released;
 	
 	public override void OnEnter(){
 
@@ -54,6 +56,7 @@ public class GameMasterStatePostGame : FSMState {
 		DataManager.i.SendScoreToServer(scoreData);
 		
 		timer	=	0;
+		released	=	false;
 
 		TouchController.i.touchJoystickEnabled	=	false;
 
@@ -68,11 +71,15 @@ public class GameMasterStatePostGame : FSMState {
 			Parent.PushState(Parent.S_GameMasterPaused);
 		}
 
-		// Input is ignored for the first two seconds so a held button does not skip the results.
-		if (timer > 2.0f){
+		// Input is ignored for the first two seconds, and until it has been let go, so a held button
+		// does not skip the results.
+		if (timer > 2.0f && released){
 			if (cInput.GetKey("Start") || cInput.GetKey("Fire") || TouchController.i.tap >= 0.4f){
 				Parent.GoToState(Parent.S_GameMasterScoreMenu);
 			}
+		}
+		if (!cInput.GetKey("Start") && !cInput.GetKey("Fire") && TouchController.i.tap < 0.4f){
+			released	=	true;
 		}
 		timer += Time.deltaTime;
 	}

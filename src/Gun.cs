@@ -178,8 +178,9 @@ public class Gun : MonoBehaviour
 	{
 		timer = 0f;
 		Vector3 euler = chamber.localEulerAngles;
-		// Only the local copy is changed; the chamber's actual rotation is left as it is.
+		// From one increment back, the chamber turns into its start position.
 		euler.y = -increment;
+		startRotation = euler.y;
 		foreach(Transform bullet in bullets)
 		{
 			bullet.gameObject.SetActive(true);

@@ -153,15 +153,16 @@ public class PlayerBlock : BlockController
 	{
 		// While a tap is held, a tilted stick starts a dash only near the ground (y at most 1) and
 		// only after a fresh tap.
+		UpdateControls();
 		if(tap >= 0.5f)
 		{
-			UpdateControls();
 			CalculateWantedDirection();
 			if(canDash && (new Vector2(h, v)).magnitude > 0.4f)
 			{
 				if(transform.position.y <= 1f && keyUp)
 				{
 					SwitchState(State.Recoiling);
+					keyUp = false;
 				}
 			}
 		}

@@ -85,7 +85,7 @@ public class Powerup : Actor
 			{
 				// Stops half a unit short of the first wall or obstacle so the pickup does not
 				// land inside it.
-				distance = Mathf.Min (distance, checkHit.distance - 0.5f);
+				distance = Mathf.Min (distance, Mathf.Max (0f, checkHit.distance - 0.5f));
 			}
 			wantedPosition = transform.position + randomPosition * distance;
             // Snaps to the centre of a unit cell, e.g. x = 3.7 becomes 3.5 and x = -0.2 becomes

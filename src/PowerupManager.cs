@@ -105,9 +105,9 @@ public class PowerupManager : MonoBehaviour
         if (EnemyManager.i.numEnemies == 0 && deadTransform.tag == "Enemy")
         {
             float rand = 0f;
-			// The bound is re-rolled on every pass, and the integer Random.Range excludes its
-			// maximum, so the count is irregular and can be zero.
-			for (n = 0; n < Random.Range(waveCompleteMin, waveCompleteMax); n++)
+			// The count is drawn once; the integer Random.Range excludes its maximum.
+			int count = Random.Range(waveCompleteMin, waveCompleteMax);
+			for (n = 0; n < count; n++)
 			{
 				rand = Random.value;
 				// The first draw gives ammo half the time, and dual, trident or quad about a sixth
@@ -142,7 +142,8 @@ public class PowerupManager : MonoBehaviour
 		else if (deadTransform.tag == "Civilian")
 		{
 			spawn = false;
-			for (n = 0; n < Random.Range(civilianKillMin, civilianKillMax); n++)
+			int count = Random.Range(civilianKillMin, civilianKillMax);
+			for (n = 0; n < count; n++)
 			{
 				SpawnPowerup (Powerup.PowerupType.Coin, deadTransform.position);
 			}
@@ -306,9 +307,9 @@ public class PowerupManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Picks one of eight compass directions with no wall within maxDist, then pulls the point back
-	/// half a unit short of any hit on the straight path. An empty goodPositions makes the indexing
-	/// throw. i only gates the clamp and the warning, and callers here pass 0.
+	/// Picks one of eight compass directions with no wall within maxDist (any of them when walls lie
+	/// in all eight), then pulls the point back half a unit short of any hit on the straight path.
+	/// i only gates the clamp and the warning, and callers here pass 0.
 	/// </summary>
 	Vector3 GetRandomPositionAroundTransform(Vector3 position, int i)
 	{
@@ -334,6 +335,10 @@ public class PowerupManager : MonoBehaviour
 			}
 			goodPositions.Add(directions[k]);
 		}
+		if (goodPositions.Count == 0)
+		{
+			goodPositions.AddRange(directions);
+		}
 		Vector3 randomPosition = goodPositions[Random.Range(0, goodPositions.Count)] * maxDist;
 		randomPosition.x = Mathf.Round(randomPosition.x);
 		randomPosition.z = Mathf.Round(randomPosition.z);
@@ -346,7 +351,7 @@ public class PowerupManager : MonoBehaviour
 		// is snapped again after clamping.
 		if (Physics.Raycast(position + new Vector3(0.1f, 0.5f, -0.1f), distFromStart.normalized, out pathHit, distFromStart.magnitude, layerMask) && i < 11)
 		{
-			randomPosition = position + Vector3.ClampMagnitude(distFromStart, pathHit.distance - 0.5f);
+			randomPosition = position + Vector3.ClampMagnitude(distFromStart, Mathf.Max(0f, pathHit.distance - 0.5f));
 			randomPosition.x = Mathf.Round(randomPosition.x);
 			randomPosition.z = Mathf.Round(randomPosition.z);
 			randomPosition.y = 0;

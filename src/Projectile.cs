@@ -50,8 +50,10 @@ public class Projectile : Actor {
 
     void OnTriggerEnter(Collider other)
     {
-        foreach (Transform child in transform)
+        // From the last child down, since each one detached shifts the ones after it.
+        for (int c = transform.childCount - 1; c >= 0; c--)
         {
+            Transform child = transform.GetChild(c);
             // Detach children first, since destroying the projectile would also destroy them.
             child.parent = null;
             child.gameObject.SendMessage("Deactivate", SendMessageOptions.DontRequireReceiver);

@@ -73,9 +73,9 @@ public class ShooterBlock : BlockController
             // Movement
             if(offsetMag >= (0.85f * transform.localScale.x))
             {
-				// Within 6 units the offset is flipped, so the block backs off and keeps its
-				// distance.
-				if(offsetMag <= 6)
+				// Within 6 units of the player the offset is flipped, so the block backs off and
+				// keeps its distance.
+				if(p && offsetMag <= 6)
 				{
 					offset *= -1;
 				}
@@ -143,12 +143,12 @@ public class ShooterBlock : BlockController
 						{
 							Vector3 tempUpDirection = point.TransformDirection(Vector3.up);
 							Vector3 tempUp = Vector3.up;
-							// tempRight is found before the tempUp swap, so for a vertical barrel
-							// it is near zero and the side rays nearly match the centre ray.
+							// A barrel near vertical takes its side from forward instead of up.
 							Vector3 tempRight = Vector3.Cross(tempUpDirection, tempUp);
 							if(Mathf.Abs(Vector3.Dot(tempUpDirection, tempUp)) >= 0.75f)
 							{
 								tempUp = Vector3.forward;
+								tempRight = Vector3.Cross(tempUpDirection, tempUp);
 							}
 							// Three parallel rays, through the centre and offset to each side,
 							// widen the line of fire.

@@ -30,7 +30,7 @@ public class SpawnPrefab : MonoBehaviour {
 		if (useTransformPosition && useTransformRotation) {
 			spawned = Instantiate(prefab, transform.position, transform.rotation) as Transform;
 		} else if (useTransformRotation) {
-			spawned = Instantiate(prefab, transform.position, transform.rotation) as Transform;
+			spawned = Instantiate(prefab, prefab.position, transform.rotation) as Transform;
 		} else if (useTransformPosition) {
 			spawned = Instantiate(prefab, transform.position, Quaternion.identity) as Transform;
 		} else {

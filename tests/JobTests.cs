@@ -295,6 +295,21 @@ public class JobTests
             Assert.True(p.Until(() => Tagged("Powerup").Any(g => g.GetComponent<Powerup>().type == Powerup.PowerupType.Ammo
                 && (g.transform.position - Player.transform.position).magnitude < 3f), 22f));
             Assert.Single(Tagged("StoreTile"));
+            GameObject store = Tagged("StoreTile")[0];
+            Vector3 at = Player.transform.position;     // walls near in all eight directions: the next store comes inside them
+            for (int x = -2; x <= 2; x++)
+                for (int z = -2; z <= 2; z++)
+                    if (Mathf.Abs(x) == 2 || Mathf.Abs(z) == 2)
+                    {
+                        GameObject wall = new GameObject("Wall");
+                        wall.layer = Scene.WallLayer;
+                        wall.transform.position = at + new Vector3(x, 0.5f, z);
+                        wall.AddComponent<BoxCollider>();
+                    }
+            Assert.True(p.Until(() => !store, 22f));
+            p.Wait(0.1f);
+            Vector3 inside = Tagged("StoreTile").Single().transform.position - at;
+            Assert.True(Mathf.Abs(inside.x) < 2f && Mathf.Abs(inside.z) < 2f);
         }
     }
 
@@ -498,6 +513,7 @@ public class JobTests
             p.Activate();
             Player.Kill();
             Assert.True(p.Until(() => p.State == "PostGame", 1f));
+            p.Wait(0.1f);                               // a held button skips nothing
             Assert.True(p.PressUntil("Space", "ScoreMenu"));
             Assert.True(p.PressUntil("Space", "EditRecording"));
             p.Wait(0.1f);
@@ -531,6 +547,7 @@ public class JobTests
             Assert.True(ad.timer >= 30f);
             Player.Kill();
             Assert.True(p.Until(() => p.State == "PostGame", 1f));
+            p.Wait(0.1f);                               // a held button skips nothing
             Assert.True(p.PressUntil("Space", "ScoreMenu"));
             Assert.True(p.PressUntil("Space", "EditRecording"));
             Assert.True(p.Until(() => One("AdScreen(Clone)") != null, 1f));

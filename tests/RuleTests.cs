@@ -522,6 +522,13 @@ public class RuleTests
             FrameLoop.ReleaseKey("D");
             p.Wait(0.1f);
             Assert.Equal(5, Player.ammo);
+            Assert.True(p.Until(() => Player.state == BlockController.State.Idle, 2f));
+            p.Run("press Space");                      // let go in the air, a new tap near the ground dashes
+            Assert.True(p.Until(() => Player.transform.position.y > 1.5f, 1f));
+            Assert.True(p.Until(() => Player.transform.position.y <= 1f, 1f));
+            p.Run("press D+Space");
+            p.Wait(0.05f);
+            Assert.Equal(BlockController.State.Recoiling, Player.state);
         }
     }
 
@@ -610,6 +617,24 @@ public class RuleTests
             Assert.True(light.enabled);
             camFx.StopEvent(EffectsManager.FXEvent.Action2);
             Assert.False(light.enabled);
+
+            GameObject flash = new GameObject("Flash");  // faded, deactivated and gone, then enabled again: as new
+            flash.SetActive(false);
+            Light glow = flash.AddComponent<Light>();
+            glow.intensity = 2f;
+            ParticleSystem sparks = flash.AddComponent<ParticleSystem>();
+            sparks.emissionRate = 10f;
+            Effect effect = flash.AddComponent<Effect>();
+            effect.disableTime = 0.5f;
+            flash.SetActive(true);
+            effect.Fade();
+            effect.Deactivate();
+            Assert.True(p.Until(() => !flash.activeSelf, 1f));
+            flash.SetActive(true);
+            p.Wait(1f);
+            Assert.True(flash.activeSelf);
+            Assert.Equal(2f, glow.intensity);
+            Assert.Equal(10f, sparks.emissionRate);
         }
     }
 

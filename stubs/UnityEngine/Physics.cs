@@ -50,9 +50,18 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity;
-		public Vector3 angularVelocity;
-		public bool isKinematic;
+		Vector3 m_velocity, m_angularVelocity;
+		bool m_kinematic;
+
+		// As in Unity, a kinematic body has no velocity: what is set while it is kinematic is ignored,
+		// and making it kinematic stops it.
+		public Vector3 velocity { get { return m_velocity; } set { if (!m_kinematic) m_velocity = value; } }
+		public Vector3 angularVelocity { get { return m_angularVelocity; } set { if (!m_kinematic) m_angularVelocity = value; } }
+		public bool isKinematic
+		{
+			get { return m_kinematic; }
+			set { m_kinematic = value; if (value) m_velocity = m_angularVelocity = Vector3.zero; }
+		}
 		public float mass = 1f;
 
 		// Unity's default ForceMode.Force: the force acts for one fixed step.

@@ -67,6 +67,8 @@ namespace UnityEngine
 
 		// Enumerates a copy, so children may be reparented during the loop.
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+		public int childCount { get { return children.Count; } }
+		public Transform GetChild(int index) { return children[index]; }
 
 		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
 		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
