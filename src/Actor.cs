@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Actor : MonoBehaviour {
 	private Rigidbody[] __rigidbodies;
-	private ParticleSystem[] __particleSystem;
+	private ParticleSystem[] __particleSystems;
 	
 	private Vector3[] __velocity;
 	private Vector3[] __angularVelocity;
@@ -19,7 +19,7 @@ public class Actor : MonoBehaviour {
 	public virtual void Awake(){
 		// Children are gathered once, so bodies added later are never paused.
 		__rigidbodies = gameObject.GetComponentsInChildren<Rigidbody>();
-		__particleSystem = gameObject.GetComponentsInChildren<ParticleSystem>();
+		__particleSystems = gameObject.GetComponentsInChildren<ParticleSystem>();
 		
 		__velocity = new Vector3[__rigidbodies.Length];
 		__angularVelocity = new Vector3[__rigidbodies.Length];
@@ -46,8 +46,8 @@ public class Actor : MonoBehaviour {
 		__isPaused = true;
 		
 		//Pause particles
-		if (__particleSystem.Length > 0){
-			foreach (ParticleSystem system in __particleSystem) {
+		if (__particleSystems.Length > 0){
+			foreach (ParticleSystem system in __particleSystems) {
 				system.Pause(true);
 			}
 		}
@@ -80,8 +80,8 @@ public class Actor : MonoBehaviour {
 		__isPaused = false;
 		
 		//Resume particles
-		if (__particleSystem.Length > 0){
-			foreach (ParticleSystem system in __particleSystem) {
+		if (__particleSystems.Length > 0){
+			foreach (ParticleSystem system in __particleSystems) {
 				system.Play ();
 			}
 		}

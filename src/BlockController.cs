@@ -408,8 +408,8 @@ public class BlockController : MonoBehaviour
 				// Layers 12 and 9 stop a recoil early when something on them lies within half a
 				// unit ahead, separate from recoilCollision.
 				int layerMask = (1 << pLayer) | (1 << eLayer);
-				RaycastHit o;
-				if(Physics.Raycast(this.blockGeo.transform.position, GetVectorFromDirection(wantedDirection), out o, 0.5f, layerMask))
+				RaycastHit hit;
+				if(Physics.Raycast(this.blockGeo.transform.position, GetVectorFromDirection(wantedDirection), out hit, 0.5f, layerMask))
 				{
 					moveComplete = true;
 				}

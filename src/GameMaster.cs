@@ -221,13 +221,13 @@ public class GameMaster : FSMSystem {
 	/// </summary>
 	public void GetGameObjects () {
 		if (player == null) {
-			GameObject[] _ = GameObject.FindGameObjectsWithTag ("Player");
-			players = new PlayerBlock[_.Length];
+			GameObject[] playerObjects = GameObject.FindGameObjectsWithTag ("Player");
+			players = new PlayerBlock[playerObjects.Length];
 			// With no tagged players, players stays an empty array and player stays null, so the
 			// search repeats on the next poll.
-			if (_.Length != 0) {
-					for (int i=0; i<_.Length; i++){
-						players[i] = _[i].GetComponent<PlayerBlock>();
+			if (playerObjects.Length != 0) {
+					for (int i=0; i<playerObjects.Length; i++){
+						players[i] = playerObjects[i].GetComponent<PlayerBlock>();
 				}
 				// The first object Unity returns for the tag becomes the main player.
 				player = players[0];
@@ -235,9 +235,9 @@ public class GameMaster : FSMSystem {
 		}
 
         if (textScroll == null) {
-            GameObject _ = GameObject.FindWithTag("GameMode");
-            if (_ != null) {
-                textScroll = _.GetComponent<NewsTextScroll>();
+            GameObject gameModeObject = GameObject.FindWithTag("GameMode");
+            if (gameModeObject != null) {
+                textScroll = gameModeObject.GetComponent<NewsTextScroll>();
             }
         }
 	}

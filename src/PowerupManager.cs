@@ -309,9 +309,9 @@ public class PowerupManager : MonoBehaviour
 	/// <summary>
 	/// Picks one of eight compass directions with no wall within maxDist (any of them when walls lie
 	/// in all eight), then pulls the point back half a unit short of any hit on the straight path.
-	/// i only gates the clamp and the warning, and callers here pass 0.
+	/// attempt only gates the clamp and the warning, and callers here pass 0.
 	/// </summary>
-	Vector3 GetRandomPositionAroundTransform(Vector3 position, int i)
+	Vector3 GetRandomPositionAroundTransform(Vector3 position, int attempt)
 	{
         float maxDist = Random.Range(3f, 6f);
 		int layerMask = (1 << 9) | (1 << 12);
@@ -349,14 +349,14 @@ public class PowerupManager : MonoBehaviour
 		RaycastHit pathHit;
 		// Cast from a slightly nudged origin, probably to keep the ray off cell edges. The result
 		// is snapped again after clamping.
-		if (Physics.Raycast(position + new Vector3(0.1f, 0.5f, -0.1f), distFromStart.normalized, out pathHit, distFromStart.magnitude, layerMask) && i < 11)
+		if (Physics.Raycast(position + new Vector3(0.1f, 0.5f, -0.1f), distFromStart.normalized, out pathHit, distFromStart.magnitude, layerMask) && attempt < 11)
 		{
 			randomPosition = position + Vector3.ClampMagnitude(distFromStart, Mathf.Max(0f, pathHit.distance - 0.5f));
 			randomPosition.x = Mathf.Round(randomPosition.x);
 			randomPosition.z = Mathf.Round(randomPosition.z);
 			randomPosition.y = 0;
 		}
-		if (i >= 11)
+		if (attempt >= 11)
 		{
 			Debug.LogWarning("Good position not found, placing in last position");
 		}
