@@ -508,8 +508,7 @@ public class BlockController : MonoBehaviour
 	{
 		blockGeo.parent = null;
 		transform.rotation = Quaternion.LookRotation(Vector3.forward, Vector3.up);
-		Vector3 p = transform.position;
-		transform.position = p + posOffset;
+		transform.position += posOffset;
 		blockGeo.parent = transform;
 	}
 

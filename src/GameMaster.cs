@@ -434,11 +434,7 @@ public class GameMaster : FSMSystem {
     /// An id never set reads as false, so unlockables start locked.
     /// </summary>
     public bool IsUnlocked (string unlockable_id) {
-        bool unlocked = false;
-
-        unlocked = PlayerPrefsX.GetBool (unlockable_id);
-
-        return unlocked;
+        return PlayerPrefsX.GetBool (unlockable_id);
     }
 
     /// <summary>

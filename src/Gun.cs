@@ -83,7 +83,6 @@ public class Gun : MonoBehaviour
 			// chamberMax-1 or the index leaves the array.
 			bullets[(chamberMax-1) - ammo].gameObject.SetActive(false);
 		}
-		int counter = 1;
 		foreach(Transform point in projectileSpawnPoints)
 		{
 			Vector3 wantedDirection = point.TransformDirection(Vector3.forward);
@@ -118,7 +117,6 @@ public class Gun : MonoBehaviour
 				// counts each one as a shot.
 				temp.parent = GameMaster.i.transform;
 			}
-			counter++;
 		}
 		return CalculateRecoilDirection();
 	}

@@ -61,7 +61,7 @@ public class SpriteText : MonoBehaviour {
 		float initPos = 0;
 		// The width counts a leading symbol plus the digits. For example, 305 with spacing 1 gives
 		// 4.
-		float totalWidth = (float)(arr.Length+1)*spacing;
+		float totalWidth = (arr.Length+1)*spacing;
 		switch (alignment) {
 		case Alignment.Left:
 			initPos = 0;
@@ -94,7 +94,7 @@ public class SpriteText : MonoBehaviour {
 			currentSprites[j].sprite = sprites[i];
 			currentGameObjects[j].transform.parent = transform;
 			// The symbol sits at initPos, and digit j sits j*spacing to its right.
-			currentGameObjects[j].transform.localPosition = new Vector3(spacing*(float)j + initPos,0,0);
+			currentGameObjects[j].transform.localPosition = new Vector3(spacing*j + initPos,0,0);
 			currentGameObjects[j].layer = gameObject.layer;
 			j++;
 		}

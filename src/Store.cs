@@ -120,9 +120,9 @@ public class Store : MonoBehaviour {
 			}
 
 			if (timer > 1f) {
-				Color32 color = (Color32)textMesh.color;
+				Color32 color = textMesh.color;
 				color.a = (byte)Mathf.Lerp(color.a, 0f, Time.deltaTime);
-				textMesh.color = (Color)color;
+				textMesh.color = color;
 			}
 
 			if (timer >= 2f) {
@@ -186,8 +186,7 @@ public class Store : MonoBehaviour {
 		TouchController.i.ReleaseDirection();
 
 
-		Powerup go;
-		go = slot1[Random.Range(0, slot1.Length)];
+		Powerup go = slot1[Random.Range(0, slot1.Length)];
 		// Prices are capped at the coins held. Slots 2 and 3 fall back to the slot1 pool and
 		// slot1Price when their own price can't be met.
 		currentSlot1Price = Mathf.Min(slot1Price, wantedCoin);

@@ -26,8 +26,7 @@ public class Tweaser
 	public static EaseType randomEaseType() {
 		// Random.Range with int arguments excludes the upper bound, so the enum's length makes
 		// every value pickable. This relies on the enum values running from 0 with no gaps.
-		EaseType ease = (EaseType)Random.Range(0, System.Enum.GetValues(typeof(EaseType)).Length);
-		return ease;
+		return (EaseType)Random.Range(0, System.Enum.GetValues(typeof(EaseType)).Length);
 	}
 	
 	public static float ease(float n, EaseType type) {
