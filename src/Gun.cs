@@ -78,7 +78,7 @@ public class Gun : MonoBehaviour
 			startRotation = wantedEuler.y;
 			// With chamberMax 6 and ammo 4 this gives 60 * (6 - 4) = 120 degrees; ammo above
 			// chamberMax is clamped.
-			wantedEuler.y = (360f/chamberMax) * ((chamberMax) - Mathf.Min(ammo, chamberMax));
+			wantedEuler.y = increment * ((chamberMax) - Mathf.Min(ammo, chamberMax));
 			// Ammo 5 hides slot 0 and ammo 0 hides slot 5, so ammo must stay within 0 to
 			// chamberMax-1 or the index leaves the array.
 			bullets[(chamberMax-1) - ammo].gameObject.SetActive(false);

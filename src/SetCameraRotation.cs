@@ -64,7 +64,7 @@ public class SetCameraRotation : MonoBehaviour {
 
 	void OnTriggerStay (Collider other) {
 		// Converts degrees to radians. vertical maps 0..1 onto 0.9..4, so 0.5 gives 2.45.
-		HUDManager.i.gameCam.SetWantedOrientation(rotationAngle * 2f*Mathf.PI/360, Mathf.Lerp(0.9f, 4f, vertical), speed);
+		HUDManager.i.gameCam.SetWantedOrientation(rotationAngle * Mathf.Deg2Rad, Mathf.Lerp(0.9f, 4f, vertical), speed);
 	}
 
 	void OnTriggerExit () {

@@ -95,7 +95,7 @@ public class Store : MonoBehaviour {
 					if (wantedCoin >= currentPrice) {
 						GameMaster.i.AddCoin(-currentPrice);
 					} else {
-						textMesh.color = new Color32(255, 0, 0, 255);
+						textMesh.color = Color.red;
 						textMesh.transform.localScale = new Vector3(2f, 2f, 2f);
 
 						if (effectsManager) effectsManager.PlayEvent(EffectsManager.FXEvent.Death);
