@@ -20,7 +20,7 @@ public sealed class Play : IDisposable
     static Play()
     {
         int port = FreePort();
-        string folder = Directory.CreateTempSubdirectory("h7server").FullName;
+        string folder = Directory.CreateTempSubdirectory("gameserver").FullName;
         File.WriteAllText(Path.Combine(folder, "tweets.txt"), "first tweet\nsecond tweet");
         Server = new StubServer(port, folder);
         Server.Start();
@@ -47,7 +47,7 @@ public sealed class Play : IDisposable
 
     public Play(int seed = 7, string prefs = null, string server = null)
     {
-        Dir = Directory.CreateTempSubdirectory("h7test").FullName;
+        Dir = Directory.CreateTempSubdirectory("gametest").FullName;
         Prefs = Path.Combine(Dir, "prefs.txt");
         Scores = Path.Combine(Dir, "scores.txt");
         if (prefs != null) File.WriteAllText(Prefs, prefs.Replace('|', '\t'));

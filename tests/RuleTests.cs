@@ -8,7 +8,7 @@ using static Play;
 using HT = NewsTextScroll.HeadlineType;
 using PT = Powerup.PowerupType;
 
-// The rules, branches and error paths the jobs rest on.
+// The rules, branches and error paths that the game rests on.
 public class RuleTests
 {
     // A state that writes down what the machine calls on it.

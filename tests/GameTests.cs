@@ -7,15 +7,15 @@ using UnityStandardAssets.ImageEffects;
 using Xunit;
 using static Play;
 
-// One test for each of the twenty jobs of the plan, played through the host's scene.
-public class JobTests
+// One test for each part of the game, played through the host's scene.
+public class GameTests
 {
     static readonly string[] StartTexts = { "Live: a quiet day on the grid", "Blocks gather downtown for the festival", "Weather: square skies all week",
         "Markets flat as ever", "Local block wins baking contest", "Traffic: all lanes rolling",
         "Join the discussion! #BlockLivesMatter!", "Tweet your thoughts to #BlockLivesMatter!" };
 
     [Fact]
-    public void J01_Boot_LoadsSavedData_ShowsSplashes_ThenMainMenu()
+    public void Boot_LoadsSavedData_ShowsSplashes_ThenMainMenu()
     {
         using (Play p = new Play(prefs: "int|numCoins|7\nint|music|0\n"))
         {
@@ -44,7 +44,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J02_MainMenuTasks_OpenScreensAndComeBack_StartReplayQuit()
+    public void MainMenuTasks_OpenScreensAndComeBack_StartReplayQuit()
     {
         using (Play p = new Play())
         {
@@ -77,7 +77,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J03_Settings_EightTogglesFlip_AreSavedAtOnce_AndLoadedByTheNextRun()
+    public void Settings_EightTogglesFlip_AreSavedAtOnce_AndLoadedByTheNextRun()
     {
         string[] toggles = { "ToggleSFX", "ToggleMusic", "ToggleScreenEffects", "ToggleTweeting", "ToggleLocationSharing",
             "ToggleHashtagAppropriation", "ToggleDiversity", "ToggleViolence" };
@@ -102,7 +102,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J04_Controls_BindingsThroughCInput_ResetClearAndCalibration()
+    public void Controls_BindingsThroughCInput_ResetClearAndCalibration()
     {
         using (Play p = new Play())
         {
@@ -135,7 +135,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J05_ModeSelect_BrowseBuyChooseAndSpawn()
+    public void ModeSelect_BrowseBuyChooseAndSpawn()
     {
         using (Play p = new Play(prefs: "int|numCoins|50\n"))
         {
@@ -172,7 +172,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J06_PreGame_PlayerCameraControlStoreHeadline_AndMenuOverTheGame()
+    public void PreGame_PlayerCameraControlStoreHeadline_AndMenuOverTheGame()
     {
         using (Play p = new Play(prefs: "int|numCoins|45\n"))
         {
@@ -201,7 +201,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J07_PlayerBlock_FireRecoilOutOfAmmo_RollOneCell_WallsBlock()
+    public void PlayerBlock_FireRecoilOutOfAmmo_RollOneCell_WallsBlock()
     {
         using (Play p = new Play())
         {
@@ -241,7 +241,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J08_EnemiesAndWaves_FirstKillStartsTheGame_WavesGrow()
+    public void EnemiesAndWaves_FirstKillStartsTheGame_WavesGrow()
     {
         using (Play p = new Play())
         {
@@ -276,7 +276,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J09_Powerups_CivilianCoins_AmmoAndStoreSuppliedWhenOut()
+    public void Powerups_CivilianCoins_AmmoAndStoreSuppliedWhenOut()
     {
         using (Play p = new Play())
         {
@@ -314,7 +314,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_Store_OpensThreePricedSlots_ChargesTheOneTaken_UsesRunOut()
+    public void Store_OpensThreePricedSlots_ChargesTheOneTaken_UsesRunOut()
     {
         using (Play p = new Play(prefs: "int|numCoins|45\n"))
         {
@@ -359,7 +359,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_NewsTicker_StartGameEndQueuedAndCustomHeadlines()
+    public void NewsTicker_StartGameEndQueuedAndCustomHeadlines()
     {
         string[] gameTexts = { "One derezzed by crazed shooter!", "Shooter appears fully stocked!", "Markets flat as ever", "Local block wins baking contest",
             "Traffic: all lanes rolling", "Join the discussion! #BlockLivesMatter!", "Tweet your thoughts to #BlockLivesMatter!" };
@@ -396,7 +396,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_PauseAndResume_MenuOverTheGameFreezesActorsAndReturnsToIt()
+    public void PauseAndResume_MenuOverTheGameFreezesActorsAndReturnsToIt()
     {
         using (Play p = new Play())
         {
@@ -445,7 +445,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_GameOver_CountedSavedSentThenScoreRecordingAdAndModeSelect()
+    public void GameOver_CountedSavedSentThenScoreRecordingAdAndModeSelect()
     {
         using (Play p = new Play())
         {
@@ -490,7 +490,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J14_Recording_ButtonTogglesRec_GamePlaysBackWithMetadata_Share()
+    public void Recording_ButtonTogglesRec_GamePlaysBackWithMetadata_Share()
     {
         using (Play p = new Play())
         {
@@ -525,7 +525,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J15_Ads_AfterEnoughPlayTheAdShowsPaused_ThenMainMenu()
+    public void Ads_AfterEnoughPlayTheAdShowsPaused_ThenMainMenu()
     {
         using (Play p = new Play())
         {
@@ -563,7 +563,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J16_Camera_FollowsDamped_Orbits_ZoomsOnNearEnemy_Shakes_TurnsInZone_Resets()
+    public void Camera_FollowsDamped_Orbits_ZoomsOnNearEnemy_Shakes_TurnsInZone_Resets()
     {
         using (Play p = new Play())
         {
@@ -610,7 +610,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J17_Effects_PlayerDeath_SlowMotionDebrisFadeShake_ThenGoneAndRestored()
+    public void Effects_PlayerDeath_SlowMotionDebrisFadeShake_ThenGoneAndRestored()
     {
         using (Play p = new Play())
         {
@@ -642,7 +642,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J18_Displays_SpriteTextDigits_ValueDisplayCounts_TwitterFeedDownloadsAndScrolls()
+    public void Displays_SpriteTextDigits_ValueDisplayCounts_TwitterFeedDownloadsAndScrolls()
     {
         using (Play p = new Play())
         {
@@ -683,7 +683,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J19_Audio_SettingsDriveMusicAndListener_PausableEffectsAndMusicFollowTheGame()
+    public void Audio_SettingsDriveMusicAndListener_PausableEffectsAndMusicFollowTheGame()
     {
         using (Play p = new Play(prefs: "int|sfx|0\n"))
         {
@@ -729,7 +729,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J20_TweaserTest_MovesThroughItsPositionsOnEachClick()
+    public void TweaserTest_MovesThroughItsPositionsOnEachClick()
     {
         using (Play p = new Play())
         {
